@@ -1,0 +1,36 @@
+using System;
+using UnityEngine;
+
+
+/// <summary>
+/// Edge defined by a start point, and optional two-step Bezier curve before
+/// the vertex
+/// </summary>
+[Serializable]
+public sealed class nlTerrainEdge
+{
+  /// <summary>
+  /// Where the edge segment stars.
+  /// </summary>
+  public Vector2 startPosition;
+
+  /// <summary>
+  /// Defines the curving of the edge at the end
+  /// </summary>
+  public bool hasControl;
+
+  /// <summary>
+  /// Used only when hasControl is set.
+  /// </summary>
+  public Vector2 control;
+
+  /// <summary>
+  /// Changes options
+  /// </summary>
+  public byte optionFlags;
+
+  /// <summary>
+  /// Edge through empty space, like holes ground
+  /// </summary>
+  public bool bottomless;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class skWaypoint : MonoBehaviour{
+	public void OnTriggerEnter(Collider other) {
+		// Only the player triggers a tutorial waypoint; other colliders are ignored.
+		skPlayerController componentThatMightBePresent = other.GetComponent<skPlayerController>();
+		if(componentThatMightBePresent != null) {
+			componentThatMightBePresent.SetTutorialWaypoint();
+		}
+	}
+}
