@@ -119,8 +119,8 @@ public class AdMob : MonoBehaviour
     {
         AndroidNative.ShowToastNotification("I'm leaving you for another app!", 5);
 
-        // Sends OnAdClick to this object and its children.
-        BroadcastMessage("OnAdClick");
+        // Hands OnAdClick to the HUD, which pauses the game, where there is one.
+        if (skHudController.instance != null) skHudController.instance.OnAdClick();
     }
 
     /// <summary>

@@ -10,6 +10,19 @@ using UnityEngine;
 public sealed class nlTerrainEdge
 {
   /// <summary>
+  /// Bits of optionFlags.
+  /// </summary>
+  public static class EdgeOptionFlags
+  {
+    public const byte None = 0;
+
+    /// <summary>
+    /// Drawn straight, even where a control point is set.
+    /// </summary>
+    public const byte IsLinear = 1 << 0;
+  }
+
+  /// <summary>
   /// Where the edge segment stars.
   /// </summary>
   public Vector2 startPosition;

@@ -41,7 +41,7 @@ public sealed class skHudController : MonoBehaviour
     {
         _flyoutInUse = flyoutBackground;
         // Phones zoom in more than tablets and use the mobile flyout for the back key.
-        if (MobileDetector.DeviceType == MobileDetector.DeviceSizeType.Phone)
+        if (MobileDetector.DeviceType == MobileDetector.DeviceSizeType.Mobile)
         {
             this.GetComponent<tk2dCamera>().CameraSettings.orthographicPixelsPerMeter = 350f;
             _flyoutInUse = mobileFlyoutBackground;
@@ -135,7 +135,7 @@ public sealed class skHudController : MonoBehaviour
         var toggle = true;
         _isPaused ^= toggle;
 
-		if (MobileDetector.DeviceType == MobileDetector.DeviceSizeType.Phone)
+		if (MobileDetector.DeviceType == MobileDetector.DeviceSizeType.Mobile)
 		{
             this.GetComponent<tk2dCamera>().CameraSettings.orthographicPixelsPerMeter = _isPaused ? 500 : 350;
             _distanceManager.gameObject.SetActive(!_isPaused);
@@ -212,7 +212,7 @@ public sealed class skHudController : MonoBehaviour
         if (AdMob.instance != null)
             AdMob.instance.hideBanners();
 
-		if (MobileDetector.DeviceType == MobileDetector.DeviceSizeType.Phone)
+		if (MobileDetector.DeviceType == MobileDetector.DeviceSizeType.Mobile)
 		{
             this.GetComponent<tk2dCamera>().CameraSettings.orthographicPixelsPerMeter = 500;
 

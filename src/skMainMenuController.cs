@@ -24,7 +24,7 @@ public class skMainMenuController : MonoBehaviour {
 			.FirstOrDefault()
 			.GetComponent<tk2dTextMesh>();
 		
-		if(MobileDetector.DeviceType == MobileDetector.DeviceSizeType.Phone) {
+		if(MobileDetector.DeviceType == MobileDetector.DeviceSizeType.Mobile) {
 			// Phones use 500 pixels per meter and tablets 275; other device types keep the
 			// camera's value.
 			GetComponent<tk2dCamera>().CameraSettings.orthographicPixelsPerMeter = 500;

@@ -14,7 +14,7 @@ public class skPlayLevelController : MonoBehaviour {
 		mobileFlyout.gameObject.SetActive(false);
 		
 		// Phones get the mobile flyout; tablets and other types use the standard one.
-		_flyoutBeingUsed = MobileDetector.DeviceType == MobileDetector.DeviceSizeType.Phone ? mobileFlyout : flyout;
+		_flyoutBeingUsed = MobileDetector.DeviceType == MobileDetector.DeviceSizeType.Mobile ? mobileFlyout : flyout;
 		GetComponent<tk2dUIItem>().OnClick += OnClick;
 	}
 	

@@ -42,5 +42,7 @@ public class skReset : MonoBehaviour {
 			}
 			component.transform.collider.enabled = true;
 		}
+		// Hands the reset on to parts that restore themselves, such as skOneUseBarrel.
+		BroadcastMessage("OnReset", SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -108,7 +108,7 @@ public sealed class skSplineWriter
     /// <summary>
     /// Writes a ground segment of the given delta.
     /// </summary>
-    public void FlatGround(float x, float y)
+    public void FlatGround(float x, float y = 0)
     {
         FlatGround(new Vector3(x, y));
     }
@@ -139,7 +139,7 @@ public sealed class skSplineWriter
     /// <summary>
     /// Writes a pit segment of the given delta.
     /// </summary>
-    public IEnumerable<WaitForEndOfFrame> Pit(float x, float y)
+    public IEnumerable<WaitForEndOfFrame> Pit(float x, float y = 0)
     {
         return Pit(new Vector3(x, y));
     }
