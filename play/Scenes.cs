@@ -312,8 +312,8 @@ public static class Scenes
         Camera(root, 10, 3);
         nlStyle style = Style(Holder(root, "Styles").transform);
         Terrain(root, "Ground 1", style, new Vector2(-10, 0), new Vector2(20, 0));
-        Terrain(root, "Ground 2", style, new Vector2(24, 0), new Vector2(26, 0));
-        Terrain(root, "Ground 3", style, new Vector2(40, 0), new Vector2(60, 0));
+        Terrain(root, "Ground 2", style, new Vector2(38, 0), new Vector2(60, 0));
+        Terrain(root, "Ground 3", style, new Vector2(64, 0), new Vector2(80, 0));
 
         GameObject player = Go("Player", root, 0, 1, "Player");
         Add<CharacterController>(player, c => { c.height = 1; c.radius = 0.4f; });
@@ -339,21 +339,21 @@ public static class Scenes
         tk2dSprite template = Template(root, "Coin Template", "coin");
         for (int i = 0; i < 3; i++)
             Add<nlCoin>(Pickup(root, "Coin " + (i + 1), "coin", 4 + i, 1, template, "Coin"),
-                c => c.collectSound = new abSoundEffect { playGroup = "coins", clip = Clip("coin") });
+                c => c.collectSound = new abSoundEffect { playGroup = "Coins", clip = Clip("coin") });
 
-        GameObject barrel = Go("Barrel", root, 19, 1);
+        GameObject barrel = Go("Barrel", root, 19.5f, 1);
         barrel.transform.up = new Vector3(1, 1, 0);
         Trigger(barrel, 1.2f, 1.2f);
         Sprite(barrel, "barrel");
         Add<nlBarrel>(barrel);
 
-        GameObject platform = Go("Platform", root, 28, 0);
+        GameObject platform = Go("Platform", root, 26, -0.25f);
         Box<BoxCollider>(platform, 3, 0.5f, false);
         Sprite(platform, "platform");
         Add<nlMovingPlatform>(platform);
-        Add<nlPathMovement>(platform, p => { p.pos2 = new Vector2(37, 0); p.speed = 2; p.force = 4; });
+        Add<nlPathMovement>(platform, p => { p.pos2 = new Vector2(34, -0.25f); p.speed = 2; p.force = 4; });
 
-        GameObject pit = Go("Exit Pit", root, 22, -8);
+        GameObject pit = Go("Exit Pit", root, 62, -8);
         Trigger(pit, 4, 2);
         Add<nlExitPit>(pit, e => e.levelName = "Main Menu");
     }
