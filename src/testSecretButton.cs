@@ -14,6 +14,11 @@ public sealed class testSecretButton
     GetComponent<tk2dUIItem>().OnClick += OnClick;
   }
 
+  public void OnDisable()
+  {
+    GetComponent<tk2dUIItem>().OnClick -= OnClick;
+  }
+
   void OnClick()
   {
     --times;
