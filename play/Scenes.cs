@@ -264,7 +264,7 @@ public static class Scenes
         nlStyle style = Style(holder);
         Terrain(root, "Ground 1", style, new Vector2(-10, 0), new Vector2(30, 0));
         Terrain(root, "Ground 2", style, new Vector2(34, 0), new Vector2(55, 0));
-        Terrain(root, "Ground 3", style, new Vector2(62, 0), new Vector2(75, 0), new Vector2(85, 1), new Vector2(125, 1));
+        Terrain(root, "Ground 3", style, new Vector2(62, 0), new Vector2(75, 0), new Vector2(85, 1), new Vector2(140, 1));
 
         Add<skWaypoint>(Go("Waypoint 1", root, 2, 2), w => Trigger(w.gameObject));
         Add<skWaypoint>(Go("Waypoint 2", root, 36, 2), w => Trigger(w.gameObject));
@@ -294,14 +294,14 @@ public static class Scenes
         for (int i = 0; i < 5; i++)
             Add<skCoin>(Pickup(reset.transform, "Coin " + (i + 1), "coin", 10 + i, 1, coin, "Coin"), c => c.collectClip = Clip("coin"));
         Enemy(reset.transform, "Enemy", 45, 0.5f, enemy);
-        Add<skOneUseBarrel>(Barrel(reset.transform, "One Use Barrel", 57, 1.2f, new Vector3(1, 1, 0)));
+        Add<skOneUseBarrel>(Barrel(reset.transform, "One Use Barrel", 55.6f, 1, new Vector3(1, 1, 0)));
         Add<skTwistBarrel>(Barrel(root, "Twist Barrel", 80, 1.6f, Vector3.up));
         Add<skMovingBarrel>(Barrel(root, "Moving Barrel", 95, 2.2f, new Vector3(1, 1, 0)),
             m => { m.startPoint = new Vector3(95, 2.2f); m.endPoint = new Vector3(95, 5); m.speed = 2; m.force = 4; });
         Add<skAutoShootBarrel>(Barrel(root, "Auto Barrel", 105, 2.2f, new Vector3(1, 1, 0)), a => a.timeBeforeBlast = 1);
 
-        Add<skMusicStopper>(Go("Music Stopper", root, 112, 3), s => { Trigger(s.gameObject); s.manager = music; });
-        GameObject end = Go("Level End", root, 120, 3);
+        Add<skMusicStopper>(Go("Music Stopper", root, 110, 3), s => { Trigger(s.gameObject); s.manager = music; });
+        GameObject end = Go("Level End", root, 130, 3);
         Trigger(end);
         Add<skSetComplete>(end, s => s.completeString = "beginnersBay.Complete");
         Add<skLoadLevel>(end, l => l.LevelToLoad = "Main Menu");
@@ -322,13 +322,9 @@ public static class Scenes
         Add<nlInputManager>(player);
         Add<nlPlayerAnimator>(player);
 
-        GameObject mook = Go("Mook", root, 14, 1);
-        Add<CharacterController>(mook, c => { c.height = 1; c.radius = 0.4f; });
-        Add<nlGroundMook>(mook, m => m.runSpeed = 2);
-        GameObject body = Go("Mook Body", mook.transform);
-        Trigger(body, 0.9f, 1);
-        Animated(body, "mook");
-        Add<nlEnemy>(body, e => e.stompBounds = 0.3f);
+        Box<BoxCollider>(Go("Wall", root, -6, 1), 1, 2, false);
+        Mook(root, "Mook", 14, false);
+        Mook(root, "Mook 2", 70, true);
 
         GameObject sounds = Go("Sound Effects", root);
         Add<abSoundEffectManager>(sounds);
@@ -356,6 +352,17 @@ public static class Scenes
         GameObject pit = Go("Exit Pit", root, 62, -8);
         Trigger(pit, 4, 2);
         Add<nlExitPit>(pit, e => e.levelName = "Main Menu");
+    }
+
+    static void Mook(Transform root, string name, float x, bool right)
+    {
+        GameObject mook = Go(name, root, x, 1);
+        Add<CharacterController>(mook, c => { c.height = 1; c.radius = 0.4f; });
+        Add<nlGroundMook>(mook, m => { m.runSpeed = 2; m.isRight = right; });
+        GameObject body = Go(name + " Body", mook.transform);
+        Trigger(body, 0.9f, 1);
+        Animated(body, "mook");
+        Add<nlEnemy>(body, e => e.stompBounds = 0.3f);
     }
 
     static void TestLevel(Transform root)

@@ -58,8 +58,8 @@ public sealed class skLevelGenerator : MonoBehaviour
             if (AdMob.instance != null && !_firstSegment)
             {
                 AdMob.instance.showBanner(10f);
-                _segmentAdShown = true;
             }
+            _segmentAdShown = true;
             _firstSegment = false;
 		}
 		

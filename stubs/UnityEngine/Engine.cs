@@ -92,10 +92,11 @@ namespace UnityEngine
                 _fixedAccumulator -= Time.fixedDeltaTime;
                 inFixedUpdate = true;
                 _Each("FixedUpdate");
-                Physics._SyncTriggers(null);
+                Physics._SyncTriggers();
                 inFixedUpdate = false;
             }
             _Each("Update");
+            Physics._SyncTriggers();
             foreach (Coroutine c in _coroutines.ToList()) _Step(c);
             _Each("LateUpdate");
             Drawn.Clear();

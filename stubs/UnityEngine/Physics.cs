@@ -230,7 +230,6 @@ namespace UnityEngine
             collisionFlags = flags;
             foreach (ControllerColliderHit h in hits.Values)
                 gameObject.SendMessage("OnControllerColliderHit", h, SendMessageOptions.DontRequireReceiver);
-            Physics._SyncTriggers(this);
             return flags;
         }
 
@@ -273,12 +272,13 @@ namespace UnityEngine
             return a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y;
         }
 
-        /// <summary>Raises OnTriggerEnter and OnTriggerExit for triggers that start or stop overlapping a controller.</summary>
-        internal static void _SyncTriggers(CharacterController only)
+        /// <summary>Raises OnTriggerEnter and OnTriggerExit for triggers that start or stop overlapping a controller: after
+        /// each fixed step, and after the Updates that make the moves, as the physics step would.</summary>
+        internal static void _SyncTriggers()
         {
             _pairs.RemoveWhere(p => !p.Key._Live || !p.Value._Live);
             List<Collider> all = _Colliders();
-            foreach (CharacterController cc in all.OfType<CharacterController>().Where(x => only == null || x == only))
+            foreach (CharacterController cc in all.OfType<CharacterController>())
                 foreach (Collider trigger in all.Where(x => x.isTrigger && x.gameObject != cc.gameObject))
                 {
                     KeyValuePair<Collider, CharacterController> pair = new KeyValuePair<Collider, CharacterController>(trigger, cc);
