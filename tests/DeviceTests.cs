@@ -1,0 +1,105 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 24 to 29: the device and the test and debug parts.</summary>
+public class DeviceTests
+{
+    public static void PhoneTestLevel()
+    {
+        Game.Android(1080, 1920, 440);
+        Assert.Equal(MobileDetector.DeviceSizeType.Mobile, MobileDetector.DeviceType);
+        Assert.True(MobileDetector.hasBackButton);
+        Game.Load(Scenes.Test);
+        Assert.Equal("PHONE", Game.Text("Override Label"));
+        string overlay = Engine.Drawn.Single(d => d.StartsWith("TextArea:"));
+        Assert.Contains("widthPixels: 1080", overlay);
+        Assert.Contains("heightPixels: 1920", overlay);
+        Assert.Contains("density: 2.75", overlay);
+        Assert.Contains("inches: 5.00", overlay);
+    }
+
+    [Fact]
+    public void PhoneIsBelowSixAndAHalfInchesAndGetsItsOverridesAndTheMetricsOverlay() { Game.Fresh(nameof(PhoneTestLevel)); }
+
+    public static void TabletTestLevel()
+    {
+        // 4.6 by 4.6 inches: a 6.5-inch diagonal, the smallest tablet.
+        Game.Android(460, 460, 70.77f);
+        Assert.Equal(MobileDetector.DeviceSizeType.Tablet, MobileDetector.DeviceType);
+        Game.Load(Scenes.Test);
+        Assert.Equal("TABLET", Game.Text("Override Label"));
+    }
+
+    [Fact]
+    public void TabletFromSixAndAHalfInchesGetsItsOverrides() { Game.Fresh(nameof(TabletTestLevel)); }
+
+    [Fact]
+    public void DesktopKeepsItsValuesAndHasNoBackKey()
+    {
+        Game.Load(Scenes.Test);
+        Assert.Equal(MobileDetector.DeviceSizeType.Normal, MobileDetector.DeviceType);
+        Assert.False(MobileDetector.hasBackButton);
+        Assert.Equal("DESKTOP", Game.Text("Override Label"));
+        Assert.DoesNotContain(Engine.Drawn, d => d.StartsWith("TextArea:"));
+    }
+
+    [Fact]
+    public void CoinAnimationSwitcherButtonsAndMeshFrameCycling()
+    {
+        Game.Load(Scenes.Test);
+        GameObject[] coins = GameObject.FindGameObjectsWithTag("Coin");
+        Engine.ClickGuiButton("Disable animations");
+        Engine.Frame();
+        Assert.All(coins, c => Assert.False(c.GetComponent<tk2dSpriteAnimator>().enabled));
+        Engine.ClickGuiButton("Regular animations");
+        Engine.Frame();
+        Assert.All(coins, c => Assert.True(c.GetComponent<tk2dSpriteAnimator>().enabled));
+        Engine.ClickGuiButton("Single edited mesh");
+        Engine.Frame();
+        Mesh template = Game.Get<MeshFilter>("Frame 1").sharedMesh;
+        Assert.All(coins, c => Assert.Same(template, c.GetComponent<MeshFilter>().sharedMesh));
+        Engine.ClickGuiButton("Multiple prebuilt meshes");
+        Engine.Frame();
+        Assert.All(coins, c => Assert.True(c.GetComponent<testSwitchMesh>().enabled));
+        Game.Run(0.2f);
+        Assert.Same(Game.Get<MeshFilter>("Frame 2").sharedMesh, coins[0].GetComponent<MeshFilter>().sharedMesh);
+        Game.Run(0.4f);
+        Assert.Same(Game.Get<MeshFilter>("Frame 1").sharedMesh, coins[0].GetComponent<MeshFilter>().sharedMesh);
+    }
+
+    [Fact]
+    public void FramerateShowsFramesPerSecondAndExitGoesToTheMainMenu()
+    {
+        Game.Load(Scenes.Test);
+        Game.Run(2.1f);
+        Assert.Contains(Engine.Drawn, d => d == "Label: 60 FPS" || d == "Label: 61 FPS");
+        Engine.ClickGuiButton("Exit");
+        Engine.Frame();
+        Assert.Equal("Main Menu", Engine.LoadedScene);
+    }
+
+    [Fact]
+    public void GlowSpriteFollowsItsBaseSpritesFrame()
+    {
+        Game.Load(Scenes.Test);
+        tk2dSprite glow = Game.Get<tk2dSprite>("Glow Sprite");
+        Assert.Equal("coin (glow)", glow.CurrentSprite.name);
+        Game.Run(0.3f);
+        Assert.Equal("fuel", Game.Get<tk2dSprite>("Animated Sprite").CurrentSprite.name);
+        Assert.Equal("fuel (glow)", glow.CurrentSprite.name);
+    }
+
+    [Fact]
+    public void StatsCollectorAddsTheRunsCoinsToAKeptTotal()
+    {
+        Game.Load(Scenes.Endless);
+        skStatsCollector stats = new GameObject("Stats").AddComponent<skStatsCollector>();
+        skCoinCounter.instance.CoinCount = 7;
+        stats.onGameOver();
+        Assert.False(PlayerPrefs.HasKey("totalCoins"));
+        PlayerPrefs.SetInt("totalCoins", 10);
+        stats.onGameOver();
+        Assert.Equal(17, PlayerPrefs.GetInt("totalCoins"));
+    }
+}
