@@ -491,9 +491,10 @@ public class EndlessTests
         Assert.Empty(GoogleMobileAd.BannersOnScreen);
 
         AdMob.instance.showBanner(10);
+        Game.RunUntil(() => !(bool)Game.Private(Controller, "resetting"));
         skLifeCounter.instance.LifeCount = 1;
         Fall();
-        Game.Run(2);
+        Game.RunUntil(() => Time.timeScale == 0, 2);
         Assert.Empty(GoogleMobileAd.BannersOnScreen);
     }
 
