@@ -8,12 +8,11 @@ public enum GADBannerSize { BANNER, SMART_BANNER, MEDIUM_RECTANGLE }
 
 public sealed class GoogleMobileAdBanner
 {
-    public readonly TextAnchor anchor;
     public readonly GADBannerSize size;
     public bool ShowOnLoad { get; set; }
     public bool IsLoaded { get; private set; }
     public bool IsOnScreen { get; private set; }
-    internal GoogleMobileAdBanner(TextAnchor anchor, GADBannerSize size) { this.anchor = anchor; this.size = size; IsLoaded = true; }
+    internal GoogleMobileAdBanner(GADBannerSize size) { this.size = size; IsLoaded = true; }
     public void Show() { IsOnScreen = IsLoaded; }
     public void Hide() { IsOnScreen = false; }
 }
@@ -31,7 +30,7 @@ public sealed class GoogleMobileAdController
     }
     public GoogleMobileAdBanner CreateAdBanner(TextAnchor anchor, GADBannerSize size)
     {
-        GoogleMobileAdBanner banner = new GoogleMobileAdBanner(anchor, size);
+        GoogleMobileAdBanner banner = new GoogleMobileAdBanner(size);
         banners.Add(banner);
         return banner;
     }

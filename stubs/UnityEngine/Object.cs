@@ -61,7 +61,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
         public Transform transform { get; private set; }
-        public GameObject gameObject { get { return this; } }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -181,7 +180,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
     }
 
-    public sealed class YieldInstruction { }
     public sealed class Coroutine { internal IEnumerator routine; internal MonoBehaviour owner; }
     public sealed class WaitForEndOfFrame { }
 
@@ -245,7 +243,6 @@ namespace UnityEngine
             return new Vector3(_Div(q.x, localScale.x), _Div(q.y, localScale.y), _Div(q.z, localScale.z));
         }
         static float _Div(float a, float b) { return b == 0 ? 0 : a / b; }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 position
         {
             get { return _parent == null ? localPosition : _parent.TransformPoint(localPosition); }
@@ -272,6 +269,5 @@ namespace UnityEngine
             set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
         }
         public void Translate(float x, float y, float z) { position += rotation * new Vector3(x, y, z); }
-        public void Translate(Vector3 v) { position += rotation * v; }
     }
 }

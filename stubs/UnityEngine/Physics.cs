@@ -18,7 +18,6 @@ namespace UnityEngine
 
     public sealed class ControllerColliderHit
     {
-        public CharacterController controller { get; internal set; }
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
@@ -235,7 +234,7 @@ namespace UnityEngine
 
         ControllerColliderHit _Hit(RaycastHit hit)
         {
-            return new ControllerColliderHit { controller = this, collider = hit.collider, point = hit.point, normal = hit.normal };
+            return new ControllerColliderHit { collider = hit.collider, point = hit.point, normal = hit.normal };
         }
     }
 

@@ -8,9 +8,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape, Space, Return }
-    public enum RuntimePlatform { OSXPlayer, WindowsPlayer, LinuxPlayer, IPhonePlayer, Android, WP8Player }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum KeyCode { None, Escape }
+    public enum RuntimePlatform { WindowsPlayer, LinuxPlayer, Android, WP8Player }
+    public enum TextAnchor { MiddleCenter, LowerCenter }
 
     public static class Time
     {
@@ -20,13 +20,11 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static int frameCount { get; private set; }
         internal static void _Advance()
         {
             _frameDelta = Engine.FrameStep * timeScale;
             time += _frameDelta;
             realtimeSinceStartup += Engine.FrameStep;
-            frameCount++;
         }
     }
 
@@ -119,7 +117,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Write("log: " + message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogError(object message) { Engine.Write("error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
     }
@@ -190,7 +187,6 @@ namespace UnityEngine
         public int[] triangles = new int[0];
         public Vector2[] uv = new Vector2[0];
         public Bounds bounds;
-        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
         public void RecalculateBounds()
         {
             bounds = new Bounds(vertices.Length > 0 ? vertices[0] : Vector3.zero, Vector3.zero);
@@ -201,11 +197,6 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh
-        {
-            get { return sharedMesh ?? (sharedMesh = new Mesh()); }
-            set { sharedMesh = value; }
-        }
     }
 
     public class Renderer : Component
