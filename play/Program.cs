@@ -99,7 +99,7 @@ public static class Program
         return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name);
     }
 
-    /// <summary>The screen as text: texts, bars, cameras, what OnGUI drew, banners and sounds playing; then PlayerPrefs.</summary>
+    /// <summary>The screen as text: texts, bars, cameras, what OnGUI drew, banners, sounds playing, animations; then PlayerPrefs.</summary>
     public static void Dump(Action<string> print)
     {
         print(string.Format("== screen at {0:0.00} s: {1}{2} ==", Time.time, Engine.LoadedScene, Time.timeScale == 0 ? " (paused)" : ""));
@@ -115,6 +115,9 @@ public static class Program
         foreach (GoogleMobileAdBanner b in GoogleMobileAd.BannersOnScreen) print("banner on screen: " + b.size);
         foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.time > 0))
             print(string.Format("playing {0}: {1} (volume {2:0.00})", a.name, a.clip.name, a.volume));
+        foreach (tk2dSpriteAnimator a in UnityEngine.Object.FindObjectsOfType<tk2dSpriteAnimator>()
+            .Where(a => a.enabled && a.CurrentClip != null && a.CurrentClip.name != "Idle" && !a.name.EndsWith("(Clone)")))
+            print("animation " + a.name + ": " + a.CurrentClip.name);
         GameObject player = GameObject.FindGameObjectWithTag("Player");
         if (player != null) print("player at " + player.transform.position);
         print("== PlayerPrefs ==");
