@@ -71,10 +71,9 @@ public static class Build
         });
     }
 
-    public static T Box<T>(GameObject g, float w, float h, bool trigger) where T : Collider
+    public static BoxCollider Box(GameObject g, float w, float h, bool trigger)
     {
-        BoxCollider b = Add<BoxCollider>(g, c => { c.size = new Vector3(w, h, 1); c.isTrigger = trigger; });
-        return (T)(Collider)b;
+        return Add<BoxCollider>(g, c => { c.size = new Vector3(w, h, 1); c.isTrigger = trigger; });
     }
 
     public static tk2dTextMesh Text(Transform parent, string name, string text, float x = 0, float y = 0)

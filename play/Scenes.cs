@@ -177,7 +177,7 @@ public static class Scenes
     static GameObject Pickup(Transform parent, string name, string sprite, float x, float y, tk2dSprite template, string tag = "Untagged")
     {
         GameObject g = Go(name, parent, x, y, tag);
-        Box<BoxCollider>(g, 0.6f, 0.6f, true);
+        Box(g, 0.6f, 0.6f, true);
         Animated(g, sprite);
         if (template != null) Add<skSyncedAnimator>(g, s => s.template = template);
         return g;
@@ -186,7 +186,7 @@ public static class Scenes
     static GameObject Enemy(Transform parent, string name, float x, float y, tk2dSprite template)
     {
         GameObject g = Go(name, parent, x, y, "Enemy");
-        Box<BoxCollider>(g, 1, 1, false);
+        Box(g, 1, 1, false);
         Animated(g, "enemy");
         if (template != null) Add<skSyncedAnimator>(g, s => s.template = template);
         Add<skBounceEnemy>(g);
@@ -197,7 +197,7 @@ public static class Scenes
     {
         GameObject g = Go(name, parent, x, y);
         g.transform.up = up;
-        Box<BoxCollider>(g, 1.2f, 1.2f, true);
+        Box(g, 1.2f, 1.2f, true);
         Sprite(g, "barrel");
         Add<skBarrel>(g);
         return g;
@@ -246,7 +246,7 @@ public static class Scenes
         });
     }
 
-    static void Trigger(GameObject g, float w = 1, float h = 6) { Box<BoxCollider>(g, w, h, true); }
+    static void Trigger(GameObject g, float w = 1, float h = 6) { Box(g, w, h, true); }
 
     static void BeginnersBay(Transform root)
     {
@@ -322,7 +322,7 @@ public static class Scenes
         Add<nlInputManager>(player);
         Add<nlPlayerAnimator>(player);
 
-        Box<BoxCollider>(Go("Wall", root, -6, 1), 1, 2, false);
+        Box(Go("Wall", root, -6, 1), 1, 2, false);
         Mook(root, "Mook", 14, false);
         Mook(root, "Mook 2", 70, true);
 
@@ -344,7 +344,7 @@ public static class Scenes
         Add<nlBarrel>(barrel);
 
         GameObject platform = Go("Platform", root, 26, -0.25f);
-        Box<BoxCollider>(platform, 3, 0.5f, false);
+        Box(platform, 3, 0.5f, false);
         Sprite(platform, "platform");
         Add<nlMovingPlatform>(platform);
         Add<nlPathMovement>(platform, p => { p.pos2 = new Vector2(34, -0.25f); p.speed = 2; p.force = 4; });

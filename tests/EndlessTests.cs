@@ -260,14 +260,14 @@ public class EndlessTests
         Assert.True(skScoreCounter.instance.score >= 50);
         Assert.Equal("coin", tk2dUIAudioManager.Instance.GetComponent<AudioSource>().clip.name);
         skCoinCounter.instance.CoinCount = 199;
-        Objects0("Coin 1");
+        BringBackCoin("Coin 1");
         Game.Player.transform.position = new Vector3(8, 0.5f);
         Game.Run(0.5f);
         Assert.Equal("100", Game.Text("Lives"));
     }
 
     /// <summary>Brings back a collected coin of Beginner's Bay, as its reset does.</summary>
-    static void Objects0(string coin)
+    static void BringBackCoin(string coin)
     {
         Game.Obj("Reset Group").GetComponent<skReset>().resetting = true;
         Game.Run(0.5f);

@@ -85,7 +85,6 @@ namespace UnityEngine
             guiClicksNow.Clear();
             guiClicksNow.UnionWith(guiClicks);
             guiClicks.Clear();
-            _RunStarts();
             _fixedAccumulator += Time.deltaTime;
             while (_fixedAccumulator >= Time.fixedDeltaTime - 1e-6f && Time.timeScale > 0)
             {
