@@ -61,9 +61,12 @@ public static class Program
         int frames = (int)Math.Round(seconds / Engine.FrameStep);
         for (int frame = 0; frame < frames && !Engine.QuitRequested; frame++)
         {
-            while (lines.Count > 0 && float.Parse(lines.Peek().Split(' ')[0]) <= frame * Engine.FrameStep + 1e-4f)
-                Apply(lines.Dequeue(), print);
-            Engine.Frame();
+            // Input lands inside its frame, once the frame's time is set, as Unity's input handlers run.
+            Engine.Frame(() =>
+            {
+                while (lines.Count > 0 && float.Parse(lines.Peek().Split(' ')[0]) <= frame * Engine.FrameStep + 1e-4f)
+                    Apply(lines.Dequeue(), print);
+            });
         }
         Dump(print);
     }
@@ -80,7 +83,9 @@ public static class Program
             case "tap": case "press": case "release":
                 tk2dUIItem item = Find<tk2dUIItem>(rest);
                 if (item == null) { print("input: no active item named " + rest); break; }
-                if (command == "tap") item.SimulateClick(); else if (command == "press") item.Press(); else item.Release();
+                // An exception in an item's handler is logged, as Unity does, and the run goes on.
+                try { if (command == "tap") item.SimulateClick(); else if (command == "press") item.Press(); else item.Release(); }
+                catch (Exception e) { Engine.LogException(e); }
                 break;
             case "scroll":
                 tk2dUIScrollbar bar = Find<tk2dUIScrollbar>(string.Join(" ", words.Skip(2).Take(words.Length - 3)));
@@ -99,7 +104,7 @@ public static class Program
         return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name);
     }
 
-    /// <summary>The screen as text: texts, bars, cameras, what OnGUI drew, banners, sounds playing, animations; then PlayerPrefs.</summary>
+    /// <summary>The screen as text: texts, bars, cameras, what OnGUI drew, banners, sounds playing, animations, sprites; then PlayerPrefs.</summary>
     public static void Dump(Action<string> print)
     {
         print(string.Format("== screen at {0:0.00} s: {1}{2} ==", Time.time, Engine.LoadedScene, Time.timeScale == 0 ? " (paused)" : ""));
@@ -118,6 +123,14 @@ public static class Program
         foreach (tk2dSpriteAnimator a in UnityEngine.Object.FindObjectsOfType<tk2dSpriteAnimator>()
             .Where(a => a.enabled && a.CurrentClip != null && a.CurrentClip.name != "Idle" && !a.name.EndsWith("(Clone)")))
             print("animation " + a.name + ": " + a.CurrentClip.name);
+        foreach (tk2dBaseSprite s in UnityEngine.Object.FindObjectsOfType<tk2dBaseSprite>().Where(s => s.transform.root.name == Engine.LoadedScene))
+        {
+            Mesh shown = s.GetComponent<MeshFilter>().sharedMesh;
+            float angle = s.transform.eulerAngles.z > 180 ? s.transform.eulerAngles.z - 360 : s.transform.eulerAngles.z;
+            print("sprite " + s.name + ": " + (shown == null ? "none" : shown.name) + (s.color.a < 1 ? string.Format(", alpha {0:0.00}", s.color.a) : "")
+                + (s.scale != Vector3.one ? ", scale " + s.scale : "") + (Mathf.Abs(angle) > 0.05f ? string.Format(", angle {0:0.0}", angle) : ""));
+        }
+        if (Camera.main != null) print("camera " + Camera.main.name + " at " + Camera.main.transform.position);
         GameObject player = GameObject.FindGameObjectWithTag("Player");
         if (player != null) print("player at " + player.transform.position);
         print("== PlayerPrefs ==");

@@ -373,16 +373,16 @@ public static class Scenes
         MeshFilter[] meshes = new[] { "coin", "fuel", "spark", "coin (glow)" }
             .Select((s, i) => Sprite(Go("Frame " + (i + 1), frames), s).GetComponent<MeshFilter>()).ToArray();
         Add<testBloomSwitch>(Go("Bloom Switch", root), b => b.template = meshes[0]);
+        // The coins and "Animated Sprite" play one clip of three frames.
+        Action<tk2dSpriteAnimator> threeFrames = a => { a.clips[0].frames = new[] { "coin", "fuel", "spark" }; a.clips[0].fps = 4; };
         for (int i = 0; i < 3; i++)
         {
             GameObject coin = Go("Coin " + (i + 1), root, i, 0, "Coin");
-            Animated(coin, "coin", true);
+            threeFrames(Animated(coin, "coin", true));
             Add<testSwitchMesh>(coin, s => { s.frames = meshes; s.enabled = false; });
         }
         GameObject animated = Go("Animated Sprite", root, 0, 2);
-        tk2dSpriteAnimator animator = Animated(animated, "coin", true);
-        animator.clips[0].frames = new[] { "coin", "fuel", "spark" };
-        animator.clips[0].fps = 4;
+        threeFrames(Animated(animated, "coin", true));
         Add<skGlowSprite>(Go("Glow Sprite", root, 0, 2), g => { Sprite(g.gameObject, "coin (glow)"); g.baseSprite = animated.GetComponent<tk2dSprite>(); });
         GameObject label = Text(root, "Override Label", "DESKTOP").gameObject;
         Add<MobileOverrideComponent>(label, m => m.Overrides = new List<MobileOverride>

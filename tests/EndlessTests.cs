@@ -388,9 +388,11 @@ public class EndlessTests
         Assert.Equal("HIGH SCORE: " + score, Game.Text("High Score Counter"));
         Assert.Equal(score, PlayerPrefs.GetInt("highScore"));
         Assert.True(PlayerPrefs.GetFloat("highScoreDistance") > 5);
-        Game.Tap("Menu Button");
+        // The tap lands inside a paused frame, as the start feeds it, and the main menu then runs.
+        Engine.Frame(() => Game.Tap("Menu Button"));
         Game.Run(0.05f);
         Assert.Equal("Main Menu", Engine.LoadedScene);
+        Assert.Equal(1, Time.timeScale);
         Assert.Equal("HIGH SCORE: " + score, Game.Text("High Score"));
     }
 

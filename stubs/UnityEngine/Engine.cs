@@ -78,10 +78,11 @@ namespace UnityEngine
             return ActiveObjects().SelectMany(g => g._components.ToList()).OfType<MonoBehaviour>().ToList();
         }
 
-        /// <summary>Runs one frame of FrameStep game time (times Time.timeScale).</summary>
-        public static void Frame()
+        /// <summary>Runs one frame of FrameStep game time (times Time.timeScale); the host's input comes once its time is set.</summary>
+        public static void Frame(Action input = null)
         {
             Time._Advance();
+            if (input != null) input();
             guiClicksNow.Clear();
             guiClicksNow.UnionWith(guiClicks);
             guiClicks.Clear();
@@ -100,6 +101,7 @@ namespace UnityEngine
             _Each("LateUpdate");
             Drawn.Clear();
             _Each("OnGUI");
+            foreach (string label in guiClicksNow) Write("input: no OnGUI button labelled " + label);
             foreach (Object o in _toDestroy.ToList()) DestroyImmediate(o);
             _toDestroy.Clear();
             Input._EndFrame();

@@ -157,6 +157,7 @@ namespace UnityEngine
         {
             gameObject.BroadcastMessage(methodName, value, options);
         }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, null, options); }
     }
 
     public class Behaviour : Component

@@ -65,6 +65,7 @@ public class tk2dBaseSprite : MonoBehaviour
         Bounds b = CurrentSprite.GetBounds();
         _mesh.vertices = new[] { 0, 1, 2, 3 }.Select(i => Vector3.Scale(scale,
             new Vector3((i & 1) == 0 ? b.min.x : b.max.x, (i & 2) == 0 ? b.min.y : b.max.y, 0))).ToArray();
+        _mesh.name = CurrentSprite.name;
         _mesh.uv = CurrentSprite.uvs;
         _mesh.triangles = new[] { 0, 2, 1, 2, 3, 1 };
         _mesh.RecalculateBounds();
