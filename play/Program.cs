@@ -55,7 +55,11 @@ public static class Program
     public static void Run(string scene, float seconds, List<string> input, Action<string> print)
     {
         Scenes.Register();
-        Engine.Reset(scene);
+        // A device opens the game at its first scene, "Main Menu", which starts the ads; the named scene is loaded from
+        // there in the first frame.
+        bool android = Application.platform == RuntimePlatform.Android;
+        Engine.Reset(android ? "Main Menu" : scene);
+        if (android && scene != "Main Menu") Application.LoadLevel(scene);
         Queue<string> lines = new Queue<string>(input.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#"))
             .OrderBy(l => float.Parse(l.Split(' ')[0])));
         int frames = (int)Math.Round(seconds / Engine.FrameStep);

@@ -53,8 +53,7 @@ public static class Scenes
         GameObject[] settings = { Flyout(root, "Settings"), Flyout(root, "Settings Mobile") };
         foreach (GameObject f in settings)
         {
-            Add<nlVolumeSlider>(Go("Music Slider", f.transform), s => s.volumeType = nlVolumeSlider.VolumeType.Music);
-            Add<nlVolumeSlider>(Go("Sound Slider", f.transform), s => s.volumeType = nlVolumeSlider.VolumeType.Sound);
+            Sliders(f.transform);
             Add<skClearData>(Item(f.transform, "Clear Data").gameObject);
             Add<UriLauncher>(Go("Link", f.transform), u => u.uri = "https://example.org/");
             Add<testSecretButton>(Go("Secret Button", f.transform), s => { s.times = 5; s.level = Test; });
@@ -62,6 +61,12 @@ public static class Scenes
         Add<nlFlyoutButton>(Item(root, "Settings Button").gameObject, b => { b.flyout = settings[0].transform; b.mobileFlyout = settings[1].transform; });
         Add<skMainMenuController>(camera, m => m.flyouts = levelSelect.Concat(settings).ToList());
         Music(root);
+    }
+
+    static void Sliders(Transform flyout)
+    {
+        Add<nlVolumeSlider>(Go("Music Slider", flyout), s => s.volumeType = nlVolumeSlider.VolumeType.Music);
+        Add<nlVolumeSlider>(Go("Sound Slider", flyout), s => s.volumeType = nlVolumeSlider.VolumeType.Sound);
     }
 
     static void Tutorial(Transform root)
@@ -150,12 +155,12 @@ public static class Scenes
         return button;
     }
 
-    /// <summary>The endless level's HUD, with every child skHudController looks up by name.</summary>
-    static tk2dUIProgressBar Hud(Transform root)
+    /// <summary>The levels' HUD, with every child skHudController looks up by name.</summary>
+    static tk2dUIProgressBar Hud(Transform root, int lives)
     {
         GameObject hud = Go("HUD", root);
         Add<tk2dCamera>(hud);
-        tk2dUIProgressBar bar = Counters(hud.transform, 3);
+        tk2dUIProgressBar bar = Counters(hud.transform, lives);
         JumpButton(hud.transform, Item(hud.transform, "Player Input Handler"));
         skLoadLevel exit = Loader(hud.transform, "Exit Loader", "Main Menu");
         GameObject pause = Go("Pause Menu", hud.transform);
@@ -168,8 +173,11 @@ public static class Scenes
         Add<tk2dUIToggleButton>(toggle, t => { t.onStateGO = Go("Pause Icon", toggle.transform); t.offStateGO = Go("Play Icon", toggle.transform); });
         Item(hud.transform, "Pause Button");
         GameObject flyout = Flyout(hud.transform, "Pause Flyout"), mobileFlyout = Flyout(hud.transform, "Mobile Pause Flyout");
+        Sliders(flyout.transform);
+        Sliders(mobileFlyout.transform);
         flyout.SetActive(false);
         mobileFlyout.SetActive(false);
+        Add<nlFlyoutButton>(Item(pause.transform, "Settings Button").gameObject, b => { b.flyout = flyout.transform; b.mobileFlyout = mobileFlyout.transform; });
         Add<skHudController>(hud, h => { h.flyoutBackground = flyout; h.mobileFlyoutBackground = mobileFlyout; });
         return bar;
     }
@@ -212,8 +220,9 @@ public static class Scenes
 
     static void EndlessLevel(Transform root)
     {
-        tk2dUIProgressBar bar = Hud(root);
-        GameObject player = Player(root, 0, 1, bar);
+        tk2dUIProgressBar bar = Hud(root, 3);
+        // The player starts on the opening stretch (-10 to 10), away from the pickups made at the origin.
+        GameObject player = Player(root, -8, 1, bar);
         Music(root);
         Transform prefabs = Holder(root, "Prefabs").transform, templates = Go("Templates", root).transform;
         nlStyle style = Style(prefabs);
@@ -250,14 +259,7 @@ public static class Scenes
 
     static void BeginnersBay(Transform root)
     {
-        GameObject hud = Go("HUD", root);
-        tk2dUIProgressBar bar = Counters(hud.transform, 99);
-        GameObject jump = JumpButton(hud.transform, Item(hud.transform, "Player Input Handler"));
-        GameObject pauseMenu = Go("Pause Menu", hud.transform);
-        Item(pauseMenu.transform, "Resume Button");
-        GameObject pause = Item(hud.transform, "Pause Button").gameObject;
-        Add<tk2dUIToggleButton>(pause);
-        Add<skTogglePauseMenu>(pause, p => p.pauseMenu = pauseMenu.transform);
+        tk2dUIProgressBar bar = Hud(root, 99);
         Player(root, 0, 1, bar);
         skMusicManager music = Music(root);
         Transform holder = Holder(root, "Styles").transform, templates = Go("Templates", root).transform;
@@ -270,11 +272,13 @@ public static class Scenes
         Add<skWaypoint>(Go("Waypoint 2", root, 36, 2), w => Trigger(w.gameObject));
         Add<skWaypoint>(Go("Waypoint 3", root, 64, 2), w => Trigger(w.gameObject));
         string[] hints = { "PRESS JUMP TO JUMP", "HOLD JUMP TO JUMP HIGHER", "JUMP ON ENEMIES", "PRESS JUMP IN A BARREL TO FIRE" };
-        float[] hintX = { 6, 24, 40, 52 };
+        float[] hintX = { 6, 24, 40, 52.5f };
         for (int i = 0; i < hints.Length; i++)
         {
             GameObject hint = Go("Hint " + (i + 1), root, hintX[i], 2);
-            Trigger(hint, 4);
+            // Long enough for the text to type out at running speed (a letter each 0.05 s at 5 units a second); the
+            // barrel hint's reaches past the barrel.
+            Trigger(hint, 2 + hints[i].Length * 0.25f);
             Text(hint.transform, "Hint Text", hints[i]);
             Add<skTutorialText>(hint, t => { t.fadeOut = true; t.fadeTime = 1; });
         }
@@ -285,7 +289,7 @@ public static class Scenes
             f.timeBetweenFlashes = 0.2f;
             f.numFlashes = 3;
             f.flashColor = Color.white;
-            f.flashItem = jump.GetComponent<skJumpButton>();
+            f.flashItem = root.Find("HUD/Jump Button").GetComponent<skJumpButton>();
         });
 
         tk2dSprite coin = Template(templates, "Coin Template", "coin"), enemy = Template(templates, "Enemy Template", "enemy");
@@ -321,6 +325,12 @@ public static class Scenes
         Add<nlPlayerController>(player);
         Add<nlInputManager>(player);
         Add<nlPlayerAnimator>(player);
+
+        GameObject pauseMenu = Go("Pause Menu", root);
+        Item(pauseMenu.transform, "Resume Button");
+        GameObject pause = Item(root, "Pause Button").gameObject;
+        Add<tk2dUIToggleButton>(pause);
+        Add<skTogglePauseMenu>(pause, p => p.pauseMenu = pauseMenu.transform);
 
         Box(Go("Wall", root, -6, 1), 1, 2, false);
         Mook(root, "Mook", 14, false);

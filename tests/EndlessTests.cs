@@ -38,6 +38,8 @@ public class EndlessTests
     public void CourseIsBuiltASegmentAtATimeRemovingTheOneBeforeAndRaisingDifficulty()
     {
         Game.Load(Scenes.Endless);
+        // Nothing is collected that the player did not run into.
+        Assert.Equal("0", Game.Text("Coins"));
         List<Transform> first = Objects.GetCurrentTransforms().ToList();
         Assert.Contains(first, t => t.GetComponent<nlTerrain>() != null);
         Assert.Contains(GameObject.FindObjectsOfType<Transform>(), t => t.name == "Transition Coin");
@@ -360,7 +362,7 @@ public class EndlessTests
         Fall();
         Assert.True(skMusicManager.instance.quiet);
         Game.RunUntil(() => Game.Text("Lives") == "2", 0.5f);
-        Assert.Equal(new Vector3(0, 1), Game.Player.transform.position);
+        Assert.Equal(new Vector3(-8, 1), Game.Player.transform.position);
         Assert.Equal(20, Game.Player.GetComponentInChildren<Light>().range, 1);
         Assert.InRange(skPedometer.instance.currentDistance, 0, 0.1f);
         Assert.True((bool)Game.Private(Generator, "hasReset"));
@@ -428,7 +430,7 @@ public class EndlessTests
     [Fact]
     public void TouchJumpsWhileHeld()
     {
-        Game.Load(Scenes.Endless);
+        Game.Load("Beginner's Bay");
         Game.Run(0.3f);
         tk2dUIItem touch = Game.Get<tk2dUIItem>("Player Input Handler");
         touch.Press();
@@ -443,15 +445,25 @@ public class EndlessTests
     public static void PhoneHud()
     {
         Game.Android(1080, 1920, 440);
-        Game.Load("Main Menu");
-        Application.LoadLevel(Scenes.Endless);
-        Game.Run(0.1f);
+        // The start opens at the main menu, as the device does, which starts the ads, then loads the level.
+        Program.Run(Scenes.Endless, 0.1f, new List<string>(), line => { });
+        Assert.Equal(new[] { "load: Main Menu", "load: Endless" }, Engine.Log.Where(l => l.StartsWith("load:")));
         tk2dCamera camera = Game.Get<tk2dCamera>("HUD");
         Assert.Equal(350, camera.CameraSettings.orthographicPixelsPerMeter);
         Game.Tap("Mobile Pause Button");
         Assert.Equal(500, camera.CameraSettings.orthographicPixelsPerMeter);
         Assert.Null(Game.Obj("Anchor (UpperLeft)"));
         Assert.Null(Game.Obj("Distance Manager"));
+        // The pause menu's settings open the phone's flyout, which pauses the banner until the back key closes it.
+        AdMob.instance.showBanner(10);
+        Engine.Frame();
+        Game.Tap("Settings Button");
+        Assert.NotNull(Game.Obj("Mobile Pause Flyout"));
+        Assert.Empty(GoogleMobileAd.BannersOnScreen);
+        Input.PressKey(KeyCode.Escape);
+        Engine.Frame();
+        Assert.Null(Game.Obj("Mobile Pause Flyout"));
+        Assert.Single(GoogleMobileAd.BannersOnScreen);
         Game.Tap("Resume Button");
         Assert.Equal(350, camera.CameraSettings.orthographicPixelsPerMeter);
         Assert.NotNull(Game.Obj("Anchor (UpperLeft)"));

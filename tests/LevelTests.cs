@@ -23,6 +23,20 @@ public class LevelTests
     }
 
     [Fact]
+    public void EveryHintTypesOutInFullBeforeThePlayerLeavesIt()
+    {
+        Game.Load("Beginner's Bay");
+        for (int i = 1; i <= 4; i++)
+        {
+            GameObject hint = Game.Obj("Hint " + i);
+            tk2dTextMesh text = hint.GetComponentInChildren<tk2dTextMesh>();
+            Game.Player.transform.position = new Vector3(hint.GetComponent<Collider>().bounds.min.x - 1, 0.5f);
+            Game.RunUntil(() => text.text.EndsWith("^cfff0") || text.color.a < 1, 3);
+            Assert.Equal(1, text.color.a);
+        }
+    }
+
+    [Fact]
     public void JumpButtonPulsesAtItsTriggerAndFadesAfterAWhile()
     {
         Game.Load("Beginner's Bay");
@@ -68,7 +82,7 @@ public class LevelTests
     [Fact]
     public void PauseMenuPausesAndResumesWhereThereIsNoHud()
     {
-        Game.Load("Beginner's Bay");
+        Game.Load(Scenes.Prototype);
         Game.Tap("Pause Button");
         Assert.Equal(0, Time.timeScale);
         Assert.NotNull(Game.Obj("Pause Menu"));
