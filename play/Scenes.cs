@@ -179,6 +179,7 @@ public static class Scenes
         mobileFlyout.SetActive(false);
         Add<nlFlyoutButton>(Item(pause.transform, "Settings Button").gameObject, b => { b.flyout = flyout.transform; b.mobileFlyout = mobileFlyout.transform; });
         Add<skHudController>(hud, h => { h.flyoutBackground = flyout; h.mobileFlyoutBackground = mobileFlyout; });
+        Add<skStatsCollector>(Go("Stats Collector", hud.transform));
         return bar;
     }
 

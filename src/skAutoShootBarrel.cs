@@ -24,6 +24,11 @@ public class skAutoShootBarrel : MonoBehaviour
 	
 	public void OnTriggerExit(Collider other)
 	{
+		// The forced shot has been taken once the player leaves, so the Jump button works again.
+		if(_inputManager != null)
+		{
+			_inputManager.hasInput = false;
+		}
 		_inputManager = null;
 		_fuseLit = false;
 	}

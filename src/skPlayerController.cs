@@ -225,6 +225,7 @@ public sealed class skPlayerController : MonoBehaviour
 				Time.timeScale = 0;
 				skPedometer.instance.gameOver();
                 skHudController.instance.gameOver();
+                skStatsCollector.instance.onGameOver();
 			}
 		}
 

@@ -24,8 +24,8 @@ public class DeviceTests
 
     public static void TabletTestLevel()
     {
-        // 4.6 by 4.6 inches: a 6.5-inch diagonal, the smallest tablet.
-        Game.Android(460, 460, 70.77f);
+        // 460 px at 100.07 dpi is 4.597 inches a side: a 6.501-inch diagonal, just past the line, the smallest tablet.
+        Game.Android(460, 460, 100.07f);
         Assert.Equal(MobileDetector.DeviceSizeType.Tablet, MobileDetector.DeviceType);
         Game.Load(Scenes.Test);
         Assert.Equal("TABLET", Game.Text("Override Label"));
@@ -91,15 +91,13 @@ public class DeviceTests
     }
 
     [Fact]
-    public void StatsCollectorAddsTheRunsCoinsToAKeptTotal()
+    public void StatsCollectorAddsTheRunsCoinsToAKeptTotalAtGameOver()
     {
-        Game.Load(Scenes.Endless);
-        skStatsCollector stats = new GameObject("Stats").AddComponent<skStatsCollector>();
+        Game.Load(Scenes.Endless, "totalCoins", 10);
         skCoinCounter.instance.CoinCount = 7;
-        stats.onGameOver();
-        Assert.False(PlayerPrefs.HasKey("totalCoins"));
-        PlayerPrefs.SetInt("totalCoins", 10);
-        stats.onGameOver();
-        Assert.Equal(17, PlayerPrefs.GetInt("totalCoins"));
+        skLifeCounter.instance.LifeCount = 1;
+        Game.Player.transform.position = new Vector3(0, -40);
+        Game.RunUntil(() => Time.timeScale == 0, 2);
+        Assert.Equal(10 + skCoinCounter.instance.CoinCount, PlayerPrefs.GetInt("totalCoins"));
     }
 }

@@ -207,7 +207,7 @@ public class EndlessTests
     }
 
     [Fact]
-    public void AutoShootBarrelFiresByItself()
+    public void AutoShootBarrelFiresByItselfAndJumpWorksAfter()
     {
         Game.Load("Beginner's Bay");
         EnterBarrel("Auto Barrel", 102, 1.5f);
@@ -215,6 +215,10 @@ public class EndlessTests
         Assert.Equal(skPlayerControllerState.Barrel, Controller.state);
         Game.Run(0.2f);
         Assert.Equal(skPlayerControllerState.Fly, Controller.state);
+        Game.RunUntil(() => Controller.state == skPlayerControllerState.None, 2);
+        Input.SetButton("Jump", true);
+        Game.Run(0.05f);
+        Assert.Equal(skPlayerControllerState.JumpAscent, Controller.state);
     }
 
     [Fact]
@@ -390,6 +394,8 @@ public class EndlessTests
         Assert.Equal("HIGH SCORE: " + score, Game.Text("High Score Counter"));
         Assert.Equal(score, PlayerPrefs.GetInt("highScore"));
         Assert.True(PlayerPrefs.GetFloat("highScoreDistance") > 5);
+        // With no kept total, the run's coins are not added to one.
+        Assert.False(PlayerPrefs.HasKey("totalCoins"));
         // The tap lands inside a paused frame, as the start feeds it, and the main menu then runs.
         Engine.Frame(() => Game.Tap("Menu Button"));
         Game.Run(0.05f);
