@@ -130,7 +130,8 @@ public static class Program
         foreach (tk2dBaseSprite s in UnityEngine.Object.FindObjectsOfType<tk2dBaseSprite>().Where(s => s.transform.root.name == Engine.LoadedScene))
         {
             Mesh shown = s.GetComponent<MeshFilter>().sharedMesh;
-            float angle = s.transform.eulerAngles.z > 180 ? s.transform.eulerAngles.z - 360 : s.transform.eulerAngles.z;
+            float angle = s.transform.eulerAngles.z;
+            if (angle > 180) angle -= 360;
             print("sprite " + s.name + ": " + (shown == null ? "none" : shown.name) + (s.color.a < 1 ? string.Format(", alpha {0:0.00}", s.color.a) : "")
                 + (s.scale != Vector3.one ? ", scale " + s.scale : "") + (Mathf.Abs(angle) > 0.05f ? string.Format(", angle {0:0.0}", angle) : ""));
         }
