@@ -135,7 +135,8 @@ public static class Program
             print("sprite " + s.name + ": " + (shown == null ? "none" : shown.name) + (s.color.a < 1 ? string.Format(", alpha {0:0.00}", s.color.a) : "")
                 + (s.scale != Vector3.one ? ", scale " + s.scale : "") + (Mathf.Abs(angle) > 0.05f ? string.Format(", angle {0:0.0}", angle) : ""));
         }
-        if (Camera.main != null) print("camera " + Camera.main.name + " at " + Camera.main.transform.position);
+        foreach (Camera c in UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => c.enabled))
+            print("camera " + c.name + " at " + c.transform.position);
         GameObject player = GameObject.FindGameObjectWithTag("Player");
         if (player != null) print("player at " + player.transform.position);
         print("== PlayerPrefs ==");

@@ -72,7 +72,8 @@ public static class Scenes
     static void Tutorial(Transform root)
     {
         Camera(root, 0, 0);
-        Go("Interstitial Camera", root, 0, 0, "InterstitialCamera");
+        // Off until AdMob.showInterstitial turns it on.
+        Add<Camera>(Go("Interstitial Camera", root, 0, 0, "InterstitialCamera")).gameObject.SetActive(false);
         Add<skSelectTutorial>(Go("Tutorial Selector", root));
         skLoadLevel loader = Loader(root, "Loader", "Main Menu");
         loader.loadAutomatically = true;

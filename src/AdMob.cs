@@ -132,8 +132,9 @@ public class AdMob : MonoBehaviour
         bannerInterstitial.Show();
 
         //Enable camera
-        GameObject camera = GameObject.FindGameObjectWithTag("InterstitialCamera");
-        // Throws if no active object carries the InterstitialCamera tag.
+        // The camera is inactive until now, so the lookup takes inactive objects too; throws if no object carries the
+        // InterstitialCamera tag.
+        GameObject camera = System.Array.Find(Resources.FindObjectsOfTypeAll<GameObject>(), g => g.tag == "InterstitialCamera");
         camera.SetActive(true);
     }
 

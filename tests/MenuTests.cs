@@ -212,6 +212,8 @@ public class MenuTests
         Game.Run(0.05f);
         Assert.NotNull(Game.Obj("Tutorial 6"));
         Assert.True(AdMob.instance.bannerInterstitial.IsOnScreen);
+        // The scene's interstitial camera starts off; showing the ad turns it on.
+        Assert.NotNull(Game.Obj("Interstitial Camera"));
         Assert.Equal(new Vector2(300 * 2.75f + 70, 250 * 2.75f + 70), Game.Get<tk2dSlicedSprite>("Ad Frame").dimensions);
         Game.Run(1);
         Game.Tap("Close Ad");

@@ -1,4 +1,4 @@
-// Stand-in for Unity's object model: Object, GameObject, Component, Behaviour, MonoBehaviour and Transform.
+// Stand-in for Unity's object model: Object, Resources, GameObject, Component, Behaviour, MonoBehaviour and Transform.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -52,6 +52,15 @@ namespace UnityEngine
             return Engine.ActiveObjects().SelectMany(g => g._components).Where(c => type.IsInstanceOfType(c)).ToArray();
         }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+    }
+
+    public static class Resources
+    {
+        /// <summary>Every object that lives, active or not.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            return Engine.objects.Concat<Object>(Engine.objects.SelectMany(g => g._components)).OfType<T>().ToArray();
+        }
     }
 
     public sealed class GameObject : Object
