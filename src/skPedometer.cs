@@ -81,12 +81,12 @@ public class skPedometer : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Setting lastScoreDistance to the checkpoint keeps distance travelled again after a reset
-	/// from scoring twice.
+	/// lastScoreDistance is not lowered to the checkpoint, so distance travelled again after a
+	/// reset does not score twice.
 	/// </summary>
 	internal void resetToCheckpoint() {
 		currentDistance = latestCheckpointDistance;
-		lastScoreDistance = currentDistance;
+		lastScoreDistance = Mathf.Max(lastScoreDistance, currentDistance);
 	}
 
 	internal void SetCheckpoint()

@@ -363,6 +363,7 @@ public class EndlessTests
         Game.Load(Scenes.Endless);
         Game.Run(1);
         Game.Get<skPlayerFuelManager>("Player").Modify(-5);
+        int score = skScoreCounter.instance.score;
         Fall();
         Assert.True(skMusicManager.instance.quiet);
         Game.RunUntil(() => Game.Text("Lives") == "2", 0.5f);
@@ -370,7 +371,10 @@ public class EndlessTests
         Assert.Equal(20, Game.Player.GetComponentInChildren<Light>().range, 1);
         Assert.InRange(skPedometer.instance.currentDistance, 0, 0.1f);
         Assert.True((bool)Game.Private(Generator, "hasReset"));
-        Game.Run(1);
+        Game.Run(0.5f);
+        // The stretch run again, short of where the fall was, does not score twice.
+        Assert.Equal(score, skScoreCounter.instance.score);
+        Game.Run(0.5f);
         Assert.False(skMusicManager.instance.quiet);
         Assert.Equal("-1UP", Game.Text("One Up"));
         Assert.Equal("intro", Game.Get<AudioSource>("Music Source 1").clip.name);
