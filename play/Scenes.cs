@@ -401,6 +401,7 @@ public static class Scenes
         {
             new MobileOverride { classification = MobileDetector.DeviceSizeType.Mobile, ComponentType = "tk2dTextMesh", Property = "text", Value = "PHONE" },
             new MobileOverride { classification = MobileDetector.DeviceSizeType.Tablet, ComponentType = "tk2dTextMesh", Property = "text", Value = "TABLET" },
+            new MobileOverride { classification = MobileDetector.DeviceSizeType.Tablet, ComponentType = "Transform", Property = "localScale", Value = "0.5,0.5,1" },
         });
         if (Application.platform == RuntimePlatform.Android) Add<nlDebugPage>(Go("Debug Page", root));
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -49,15 +50,16 @@ public sealed class MobileOverrideComponent : MonoBehaviour
         Func<string, object> converter;
         return _Converters.TryGetValue(type, out converter)
             ? converter(value)
-            : Convert.ChangeType(value, type);
+            : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
     }
 
     private static object _ParseVector3(string value)
     {
         string[] values = value.Split(',');
         // Expects exactly three comma-separated floats such as "1,2.5,0"; fewer throws. Parsing
-        // uses the current culture.
-        return new Vector3(float.Parse(values[0]), float.Parse(values[1]), float.Parse(values[2]));
+        // takes a point for the decimals whatever the device's language.
+        return new Vector3(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture),
+            float.Parse(values[2], CultureInfo.InvariantCulture));
     }
 
     public void Start()

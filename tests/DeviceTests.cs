@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -27,8 +28,11 @@ public class DeviceTests
         // 460 px at 100.07 dpi is 4.597 inches a side: a 6.501-inch diagonal, just past the line, the smallest tablet.
         Game.Android(460, 460, 100.07f);
         Assert.Equal(MobileDetector.DeviceSizeType.Tablet, MobileDetector.DeviceType);
+        // A device whose language writes decimals with a comma reads the overrides' points all the same.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Game.Load(Scenes.Test);
         Assert.Equal("TABLET", Game.Text("Override Label"));
+        Assert.Equal(new Vector3(0.5f, 0.5f, 1), Game.Obj("Override Label").transform.localScale);
     }
 
     [Fact]
