@@ -38,7 +38,8 @@ public sealed class abSoundEffectManager : MonoBehaviour
         {
             // A group is looked up once and then cached; a missing group is not cached and is
             // searched for again on every call.
-            Transform playGroupTransform = transform.Find(soundEffect.playGroup);
+            Transform playGroupTransform = transform.Cast<Transform>()
+                .FirstOrDefault(t => string.Equals(t.name, soundEffect.playGroup, System.StringComparison.OrdinalIgnoreCase));
             AudioSource groupSource = playGroupTransform != null
                 ? playGroupTransform.GetComponent<AudioSource>()
                 : null;

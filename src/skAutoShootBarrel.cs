@@ -13,6 +13,8 @@ public class skAutoShootBarrel : MonoBehaviour
 
 	public void OnTriggerEnter(Collider other)
 	{
+		// Only the player lights or keeps the fuse; anything else passing through is ignored.
+		if(other.GetComponent<skPlayerInputManager>() == null) return;
 		_inputManager = other.GetComponent<skPlayerInputManager>();
 		// Ignores entry while the barrel is refusing entrance just after a shot.
 		if(_inputManager != null && !this.GetComponent<skBarrel>().isNoEntry)
@@ -24,6 +26,7 @@ public class skAutoShootBarrel : MonoBehaviour
 	
 	public void OnTriggerExit(Collider other)
 	{
+		if(other.GetComponent<skPlayerInputManager>() == null) return;
 		// The forced shot has been taken once the player leaves, so the Jump button works again.
 		if(_inputManager != null)
 		{
