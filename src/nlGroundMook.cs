@@ -26,8 +26,6 @@ public sealed class nlGroundMook : MonoBehaviour
     /// </summary>
     public void FixedUpdate()
     {
-        // Always true, so each XOR below flips isRight.
-        bool hasTurned = true;
         // Probes from the front edge in the walking direction.
         float pos = isRight ? controller.bounds.max.x : controller.bounds.min.x;
 
@@ -45,14 +43,14 @@ public sealed class nlGroundMook : MonoBehaviour
         if ((controller.collisionFlags & CollisionFlags.Sides) != CollisionFlags.None)
         {
             //What to do if I've hits something (wall/obstruction)
-            isRight ^= hasTurned;
+            isRight = !isRight;
         }
         else if (!hasGround)
         {
             //What to do if I've no ground
             if (Mathf.Approximately(controller.velocity.x, 0))
             {
-                isRight ^= hasTurned;
+                isRight = !isRight;
             }
         }
 

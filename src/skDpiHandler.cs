@@ -23,7 +23,6 @@ public class skDpiHandler : MonoBehaviour
         float density = displayMetrics.Get<float>("density");
 
         tk2dSlicedSprite _sprite = GetComponent<tk2dSlicedSprite>();
-        Vector2 _dimensions = _sprite.dimensions;
         // Sized to a 300x250 ad in density-independent pixels plus a 70-pixel margin, e.g. density
         // 2 gives 670x570.
         _sprite.dimensions = new Vector2(300 * density + 70, 250 * density + 70);

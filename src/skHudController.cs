@@ -79,20 +79,18 @@ public sealed class skHudController : MonoBehaviour
         
         resumeItem.OnClick += () =>
         {
-            var toggle = true;
             togglePause();
             
             // Flips the pause button's toggle state so it matches resuming from the menu.
             foreach (var i in _pauseButton.GetComponentsInChildren<tk2dUIToggleButton>())
             {
-                i.IsOn ^= toggle;              
+                i.IsOn = !i.IsOn;              
             }
 
         };
 
         _pauseButton.OnClick += () =>
         {
-            var toggle = true;
             togglePause();
 
             // The down and up states are set before and after the toggle flips so the button ends
@@ -102,7 +100,7 @@ public sealed class skHudController : MonoBehaviour
 
             foreach (var i in _pauseButton.GetComponentsInChildren<tk2dUIToggleButton>())
             {
-                i.IsOn ^= toggle;
+                i.IsOn = !i.IsOn;
             }
             
             _pauseButton.GetComponent<tk2dUIUpDownButton>().upStateGO.SetActive(true);
@@ -132,8 +130,7 @@ public sealed class skHudController : MonoBehaviour
     /// </summary>
     private void togglePause()
     {
-        var toggle = true;
-        _isPaused ^= toggle;
+        _isPaused = !_isPaused;
 
 		if (MobileDetector.DeviceType == MobileDetector.DeviceSizeType.Mobile)
 		{

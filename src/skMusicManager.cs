@@ -74,7 +74,7 @@ public sealed class skMusicManager : MonoBehaviour
             AudioSource temp;
             // After the first pick, draws from one fewer slot and shifts indices at or above
             // lastIndex up by one; with 4 clips and lastIndex 2, a draw of 0..2 maps to 0, 1 or 3.
-            int nextSongIndex = UnityEngine.Random.Range(lastIndex == -1 ? 0 : 0, lastIndex == -1 ? clips.Length : clips.Length - 1);
+            int nextSongIndex = UnityEngine.Random.Range(0, lastIndex == -1 ? clips.Length : clips.Length - 1);
             if (lastIndex != -1 && nextSongIndex >= lastIndex)
             {
                 nextSongIndex++;
