@@ -22,16 +22,16 @@ public class skDpiHandler : MonoBehaviour
         // Density is the Android scale factor, pixels per density-independent pixel.
         float density = displayMetrics.Get<float>("density");
 
-        tk2dSlicedSprite _sprite = GetComponent<tk2dSlicedSprite>();
+        tk2dSlicedSprite sprite = GetComponent<tk2dSlicedSprite>();
         // Sized to a 300x250 ad in density-independent pixels plus a 70-pixel margin, e.g. density
         // 2 gives 670x570.
-        _sprite.dimensions = new Vector2(300 * density + 70, 250 * density + 70);
+        sprite.dimensions = new Vector2(300 * density + 70, 250 * density + 70);
 
         // Dividing by 200 converts half the sprite size to world units at 100 pixels per unit;
         // 0.15 pulls the button inward from the corner.
         button.transform.position = new Vector3(
-            transform.position.x + (_sprite.dimensions.x) / 200 - 0.15f,
-            transform.position.y + (_sprite.dimensions.y) / 200 - 0.15f,
+            transform.position.x + (sprite.dimensions.x) / 200 - 0.15f,
+            transform.position.y + (sprite.dimensions.y) / 200 - 0.15f,
             button.transform.position.z);
     }
 }

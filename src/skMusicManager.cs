@@ -15,7 +15,7 @@ public sealed class skMusicManager : MonoBehaviour
     public bool noRestart;
     private float _volume;
     private float lastRealtime;
-    private float _veryVolume = 1;
+    private float _veryQuietVolume = 1;
     private int lastIndex = -1;
 
     public bool veryQuiet { get; set; }
@@ -53,18 +53,18 @@ public sealed class skMusicManager : MonoBehaviour
         {
             // Fades the whole mix to zero over about three seconds once veryQuiet is set; nothing
             // here raises it again.
-            _veryVolume = Mathf.MoveTowards(_veryVolume, 0, delta / 3);
+            _veryQuietVolume = Mathf.MoveTowards(_veryQuietVolume, 0, delta / 3);
         }
         if (quiet)
         {
             // A full fade between silent and full volume takes about 0.3 seconds of real time.
             _volume = Mathf.MoveTowards(_volume, 0, delta / (.3f));
-            source1.volume = source2.volume = _volume * nlSettingsManager.musicVolume * _veryVolume;
+            source1.volume = source2.volume = _volume * nlSettingsManager.musicVolume * _veryQuietVolume;
         }
         else
         {
             _volume = Mathf.MoveTowards(_volume, 1, delta / (.3f));
-            source1.volume = source2.volume = _volume * nlSettingsManager.musicVolume * _veryVolume;
+            source1.volume = source2.volume = _volume * nlSettingsManager.musicVolume * _veryQuietVolume;
         }
         lastRealtime = Time.realtimeSinceStartup;
         // Queues the next track 0.2 seconds before the current one ends so it starts without a

@@ -18,7 +18,7 @@ public sealed class skOrbitEnemy : MonoBehaviour
 		}
 		
 		// Radians, not degrees: proportion 0.25 gives PI/2, the point at center plus (radius, 0).
-		float deg = proportion * Mathf.PI * 2.0f;
-		this.transform.position = center + new Vector3(Mathf.Sin(deg), Mathf.Cos(deg)) * radius;
+		float radians = proportion * Mathf.PI * 2.0f;
+		this.transform.position = center + new Vector3(Mathf.Sin(radians), Mathf.Cos(radians)) * radius;
 	}
 }

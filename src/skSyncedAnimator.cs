@@ -12,38 +12,38 @@ public sealed class skSyncedAnimator : MonoBehaviour {
 	}
 	
 	public void SwitchToSyncedAnimator() {
-		tk2dSpriteAnimator componentThatMightBePresent = GetComponent<tk2dSpriteAnimator>();
+		tk2dSpriteAnimator spriteAnimator = GetComponent<tk2dSpriteAnimator>();
 		
-		if(componentThatMightBePresent != null) {
+		if(spriteAnimator != null) {
 			// The own animator is disabled so it does not overwrite the shared mesh.
-			componentThatMightBePresent.enabled = false;
+			spriteAnimator.enabled = false;
 		}
 		
 		GetComponent<MeshFilter>().sharedMesh = template.GetComponent<MeshFilter>().sharedMesh;
 		GetComponent<MeshRenderer>().sharedMaterial = template.GetComponent<MeshRenderer>().sharedMaterial;
 		
 		if(transform.childCount > 0) {
-			skSyncedAnimator componentInChildren = transform.GetChild(0).GetComponent<skSyncedAnimator>();
-			if(componentInChildren != null) {
-				componentInChildren.SwitchToSyncedAnimator();
+			skSyncedAnimator firstChildAnimator = transform.GetChild(0).GetComponent<skSyncedAnimator>();
+			if(firstChildAnimator != null) {
+				firstChildAnimator.SwitchToSyncedAnimator();
 			}
 		}
 	}
 	
 	public void SwitchToSpriteAnimator() {
-		tk2dSpriteAnimator componentThatMightBePresent = GetComponent<tk2dSpriteAnimator>();
+		tk2dSpriteAnimator spriteAnimator = GetComponent<tk2dSpriteAnimator>();
 		
-		if(componentThatMightBePresent != null) {
-			componentThatMightBePresent.enabled = true;
+		if(spriteAnimator != null) {
+			spriteAnimator.enabled = true;
 		}
 		
 		// Rebuilds this sprite's own mesh, replacing the template mesh taken over before.
 		GetComponent<tk2dSprite>().ForceBuild();
 		
 		if(transform.childCount > 0) {
-			skSyncedAnimator componentInChildren = transform.GetChild(0).GetComponent<skSyncedAnimator>();
-			if(componentInChildren != null) {
-				componentInChildren.SwitchToSpriteAnimator();
+			skSyncedAnimator firstChildAnimator = transform.GetChild(0).GetComponent<skSyncedAnimator>();
+			if(firstChildAnimator != null) {
+				firstChildAnimator.SwitchToSpriteAnimator();
 			}
 		}
 	}

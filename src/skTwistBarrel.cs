@@ -28,7 +28,7 @@ public class skTwistBarrel : MonoBehaviour
 	private float _twistTime;
 	private bool _playerInBarrel = false;
 	private bool _twisting = false;
-	private Vector3 _lastPosition;
+	private Vector3 _lastDirection;
 
 	public void Start(){
 		// Normalised so the diagonal up plus right directions have unit length like the others.
@@ -74,7 +74,7 @@ public class skTwistBarrel : MonoBehaviour
 			// up.
 			_twistTime = 0;
 			_currentDirectionIndex = 0;
-			_lastPosition = transform.up;
+			_lastDirection = transform.up;
 			_twisting = true;
 		}
 	}
@@ -103,7 +103,7 @@ public class skTwistBarrel : MonoBehaviour
 				{
 					_twistTime += Time.fixedDeltaTime;
 					float val = (-Mathf.Cos(_twistTime/.1f * Mathf.PI) + 1)/2f;
-					transform.up = Vector3.Slerp(_lastPosition, _directions[_currentDirectionIndex],val);
+					transform.up = Vector3.Slerp(_lastDirection, _directions[_currentDirectionIndex],val);
 				}
 				else
 				{
@@ -122,7 +122,7 @@ public class skTwistBarrel : MonoBehaviour
 				{
 					_twistTime += Time.fixedDeltaTime;
 					float val = (-Mathf.Cos(_twistTime/.1f * Mathf.PI) + 1)/2f;
-					transform.up = Vector3.Slerp(_lastPosition, _directions[_currentDirectionIndex],val);
+					transform.up = Vector3.Slerp(_lastDirection, _directions[_currentDirectionIndex],val);
 				}
 				else
 				{
@@ -136,7 +136,7 @@ public class skTwistBarrel : MonoBehaviour
 	
 	void _getNextDirection()
 	{
-		_lastPosition = _directions[_currentDirectionIndex];
+		_lastDirection = _directions[_currentDirectionIndex];
 		// Wraps to zero after the last direction so the cycle repeats.
 		_currentDirectionIndex = (_currentDirectionIndex +1)%_directions.Length;
 	}
