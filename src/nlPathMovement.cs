@@ -65,7 +65,7 @@ public sealed class nlPathMovement : MonoBehaviour
             //s = v^2/2a is only for velocity = 0, but since vel/force are never changed its applicable
             dist = adjTime * adjTime * force * 0.5f;
         }
-        else if (adjTime > totalTime - accelTime) // declaration phase
+        else if (adjTime > totalTime - accelTime) // deceleration phase
         {
             //use the same formula as before (instead of forming 2 new delta vectors) in
             //the reverse direction, then reverse velocity (to delta.magnitude - dist)

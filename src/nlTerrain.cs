@@ -111,10 +111,10 @@ public sealed partial class nlTerrain
       // Default chunk: a raised curved top between x .5 and 10.5, with sides dropping to y -5.
       edges = new List<nlTerrainEdge>
       {
-        new nlTerrainEdge{ startPosition = new Vector2( .5f, -5f), optionFlags = 1 << 0},
+        new nlTerrainEdge{ startPosition = new Vector2( .5f, -5f), optionFlags = nlTerrainEdge.EdgeOptionFlags.IsLinear},
         new nlTerrainEdge{ startPosition = new Vector2( .5f,  0f), optionFlags = 1 << 1 | 1 << 2, hasControl = true, control = new Vector2( 3.5f, 2f)},
         new nlTerrainEdge{ startPosition = new Vector2(6.5f,  1f), optionFlags = 1 << 1 | 1 << 3, hasControl = true, control = new Vector2(   8f, 0f)},
-        new nlTerrainEdge{ startPosition = new Vector2(10.5f,  0f), optionFlags = 1 << 0},
+        new nlTerrainEdge{ startPosition = new Vector2(10.5f,  0f), optionFlags = nlTerrainEdge.EdgeOptionFlags.IsLinear},
         new nlTerrainEdge{ startPosition = new Vector2(10.5f, -5f), optionFlags = 1 << 4},
       };
     }

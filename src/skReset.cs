@@ -31,7 +31,7 @@ public class skReset : MonoBehaviour {
 
 	private void _reset()
 	{
-		foreach (tk2dSpriteAnimator component in base.GetComponentsInChildren<tk2dSpriteAnimator>())
+		foreach (tk2dSpriteAnimator component in GetComponentsInChildren<tk2dSpriteAnimator>())
 		{
 			if (component != null)
 			{

@@ -32,7 +32,7 @@ public class skTwistBarrel : MonoBehaviour
 
 	public void Start(){
 		// Normalised so the diagonal up plus right directions have unit length like the others.
-		_directions = _generateDirectionsArray().Select((Vector3 a) => { return a.normalized; }).ToArray();
+		_directions = _generateDirectionsArray().Select(a => a.normalized).ToArray();
 	}
 	
 	/// <summary>
