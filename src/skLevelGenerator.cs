@@ -402,11 +402,11 @@ public sealed class skLevelGenerator : MonoBehaviour
 					spline.FlatGround(1f);
 					_FlatGroundCoinChance(-1);
 					
-					var distance1 = Vector3.down;
-					var count1 = Mathf.FloorToInt(rand.EarlierBandedFloat(1f, 7.9f));
+					var pitfallDistance = Vector3.down;
+					var pitfallCount = Mathf.FloorToInt(rand.EarlierBandedFloat(1f, 7.9f));
 					var same = 0;
-					var first1 = true;
-					while(count1-->0)
+					var firstPitfall = true;
+					while(pitfallCount-->0)
 					{
 						var pitLength = same > 0 ?
 							new Vector3(rand.Float(3f, Mathf.Lerp(3.5f, 4f, rand.difficulty)), 0f) :
@@ -414,23 +414,23 @@ public sealed class skLevelGenerator : MonoBehaviour
 								rand.EarlierBandedFloat(-.75f, -1.75f));
 						// Alternates the pits: a descending pit, then one level pit, and so on.
 						if(same-- == 0) same = 1;
-						_PitCoinChance(spline.lastEnd + distance1 + new Vector3(0f, first1 ? 0f : 1f), 
-							spline.lastEnd + distance1 + pitLength + new Vector3(0f, first1 ? 0f : 1f), -1);
-						if(count1 > 0)
+						_PitCoinChance(spline.lastEnd + pitfallDistance + new Vector3(0f, firstPitfall ? 0f : 1f), 
+							spline.lastEnd + pitfallDistance + pitLength + new Vector3(0f, firstPitfall ? 0f : 1f), -1);
+						if(pitfallCount > 0)
 						{
-							distance1 += pitLength;
-							first1 = false;
-							objects.AddEnemy(spline.lastEnd + distance1);
+							pitfallDistance += pitLength;
+							firstPitfall = false;
+							objects.AddEnemy(spline.lastEnd + pitfallDistance);
 						}
 						else
 						{
 							// The final stretch is kept level so the pit ends at the height of the
 							// previous step.
 							pitLength.y = 0f;
-							distance1 += pitLength;
+							pitfallDistance += pitLength;
 						}
 					}
-					yield return spline.Pit(distance1);
+					yield return spline.Pit(pitfallDistance);
 					spline.SetNextMin(rand.EarlierBandedFloat(4f, 1.25f));
 					forceNoCoinsNext = true;
 					
@@ -447,10 +447,10 @@ public sealed class skLevelGenerator : MonoBehaviour
 					
 					var end = spline.lastEnd;
 					
-					var distance2 = 0f;
+					var cakewalkDistance = 0f;
 					var lastGround = true;
-					var count2 = Mathf.FloorToInt(rand.EarlierBandedFloat(3f, 5.9f));
-					while(count2-->0)
+					var partCount = Mathf.FloorToInt(rand.EarlierBandedFloat(3f, 5.9f));
+					while(partCount-->0)
 					{
 						// After a pit part, any subtype from 1..4 can follow. After ground, only a
 						// pit entrance or a pit center can follow, never another curve.
@@ -463,33 +463,33 @@ public sealed class skLevelGenerator : MonoBehaviour
 								// After a pit, an extra column is placed first, as a pit exit.
 								if(!lastGround)
 								{
-									objects.AddNegativeFuel(end + new Vector3(distance2, 5f));
-									objects.AddNegativeFuel(end + new Vector3(distance2, 4f));
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 5f));
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 4f));
 									
 									if(difficulty >= .2f)
-										objects.AddNegativeFuel(end + new Vector3(distance2, 3f));
+										objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 3f));
 									
 									if(difficulty >= .6f)
-										objects.AddNegativeFuel(end + new Vector3(distance2, 2f));
+										objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 2f));
 									
-									distance2 += rand.EarlierBandedFloat(1.5f, 9.0f/8);
+									cakewalkDistance += rand.EarlierBandedFloat(1.5f, 9.0f/8);
 								}
 								
-								objects.AddNegativeFuel(end + new Vector3(distance2, 5f));
-								objects.AddNegativeFuel(end + new Vector3(distance2, 4f));
-								objects.AddNegativeFuel(end + new Vector3(distance2, 3f));
-								objects.AddNegativeFuel(end + new Vector3(distance2, 2f));
-								objects.AddNegativeFuel(end + new Vector3(distance2, 1f));
-								distance2 += rand.EarlierBandedFloat(1.5f, 9.0f/8);
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 5f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 4f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 3f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 2f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 1f));
+								cakewalkDistance += rand.EarlierBandedFloat(1.5f, 9.0f/8);
 								
 								if(subtype == 2)
 								{
-									objects.AddNegativeFuel(end + new Vector3(distance2, 5f));
-									objects.AddNegativeFuel(end + new Vector3(distance2, 4f));
-									objects.AddNegativeFuel(end + new Vector3(distance2, 3f));
-									objects.AddNegativeFuel(end + new Vector3(distance2, 2f));
-									objects.AddNegativeFuel(end + new Vector3(distance2, 1f));
-									distance2 += rand.EarlierBandedFloat(1.5f, 9.0f/8);
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 5f));
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 4f));
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 3f));
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 2f));
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 1f));
+									cakewalkDistance += rand.EarlierBandedFloat(1.5f, 9.0f/8);
 								}
 								
 								lastGround = true;
@@ -498,20 +498,20 @@ public sealed class skLevelGenerator : MonoBehaviour
 							// pit entrance
 							case 3:
 							
-								objects.AddNegativeFuel(end + new Vector3(distance2, 5f));
-								objects.AddNegativeFuel(end + new Vector3(distance2, 4f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 5f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 4f));
 								if(difficulty >= .2f)
-									objects.AddNegativeFuel(end + new Vector3(distance2, 3f));
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 3f));
 								if(difficulty >= .6f)
-									objects.AddNegativeFuel(end + new Vector3(distance2, 2f));
-								distance2 += rand.EarlierBandedFloat(1.5f, 9.0f/8);
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 2f));
+								cakewalkDistance += rand.EarlierBandedFloat(1.5f, 9.0f/8);
 							
-								objects.AddNegativeFuel(end + new Vector3(distance2, 5f));
-								objects.AddNegativeFuel(end + new Vector3(distance2, 4f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 5f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 4f));
 								if(difficulty >= .4f)
-									objects.AddNegativeFuel(end + new Vector3(distance2, 3f));
-								objects.AddNegativeFuel(end + new Vector3(distance2, 0f));
-								distance2 += rand.EarlierBandedFloat(1.5f, 9.0f/8);
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 3f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 0f));
+								cakewalkDistance += rand.EarlierBandedFloat(1.5f, 9.0f/8);
 								
 								lastGround = false;
 								break;
@@ -519,33 +519,33 @@ public sealed class skLevelGenerator : MonoBehaviour
 							// pit center
 							case 4:
 							
-								objects.AddNegativeFuel(end + new Vector3(distance2, 5f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 5f));
 								if(difficulty >= .2f)
-									objects.AddNegativeFuel(end + new Vector3(distance2, 4f));
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 4f));
 								if(difficulty >= .2f)
-									objects.AddNegativeFuel(end + new Vector3(distance2, 3f));
-								distance2 += rand.EarlierBandedFloat(1.5f, 9.0f/8);
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 3f));
+								cakewalkDistance += rand.EarlierBandedFloat(1.5f, 9.0f/8);
 								
-								objects.AddNegativeFuel(end + new Vector3(distance2, 5f));
-								objects.AddNegativeFuel(end + new Vector3(distance2, 0f));
-								distance2 += rand.EarlierBandedFloat(1.5f, 9.0f/8);
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 5f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 0f));
+								cakewalkDistance += rand.EarlierBandedFloat(1.5f, 9.0f/8);
 								
-								objects.AddNegativeFuel(end + new Vector3(distance2, 5f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 5f));
 								if(difficulty >= .4f)
-									objects.AddNegativeFuel(end + new Vector3(distance2, 1f));
-								objects.AddNegativeFuel(end + new Vector3(distance2, 0f));
-								distance2 += rand.EarlierBandedFloat(1.5f, 9.0f/8);
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 1f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 0f));
+								cakewalkDistance += rand.EarlierBandedFloat(1.5f, 9.0f/8);
 								
 								if(difficulty >= 1f)
 								{
-									objects.AddNegativeFuel(end + new Vector3(distance2, 5f));
-									objects.AddNegativeFuel(end + new Vector3(distance2, 0f));
-									distance2 += rand.EarlierBandedFloat(1.5f, 9.0f/8);
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 5f));
+									objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 0f));
+									cakewalkDistance += rand.EarlierBandedFloat(1.5f, 9.0f/8);
 								}
 								
-								objects.AddNegativeFuel(end + new Vector3(distance2, 5f));
-								objects.AddNegativeFuel(end + new Vector3(distance2, 4f));
-								distance2 += rand.EarlierBandedFloat(1.5f, 9.0f/8);
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 5f));
+								objects.AddNegativeFuel(end + new Vector3(cakewalkDistance, 4f));
+								cakewalkDistance += rand.EarlierBandedFloat(1.5f, 9.0f/8);
 								
 								lastGround = false;
 								break;
@@ -554,7 +554,7 @@ public sealed class skLevelGenerator : MonoBehaviour
 					
 					// The coins are pure obstacles here. The ground is flat across the whole
 					// pattern, plus 1.
-					spline.FlatGround(distance2 + 1f);
+					spline.FlatGround(cakewalkDistance + 1f);
 					
 					break;
 				
@@ -579,12 +579,12 @@ public sealed class skLevelGenerator : MonoBehaviour
 					spline.FlatGround(2f);
 					spline.FlatGround(14f);
 					
-					var count3 = Mathf.FloorToInt(rand.EarlierBandedFloat(6f, 12.9f));
-					var speed1 = rand.EarlierBandedFloat(1f/16f, 15f/128f) *
+					var spinnerCount = Mathf.FloorToInt(rand.EarlierBandedFloat(6f, 12.9f));
+					var spinnerSpeed = rand.EarlierBandedFloat(1f/16f, 15f/128f) *
 						player.GetComponent<skPlayerController>().speedScale;
-					for(int i = 0; i < count3; ++i)
+					for(int i = 0; i < spinnerCount; ++i)
 					{
-						objects.AddNegativeFuelOrbit(spline.lastMidpoint, 5f, (float)i/count3, speed1);
+						objects.AddNegativeFuelOrbit(spline.lastMidpoint, 5f, (float)i/spinnerCount, spinnerSpeed);
 					}
 					
 					break;
@@ -599,10 +599,10 @@ public sealed class skLevelGenerator : MonoBehaviour
 					var delta = new Vector3(1f, 2f);
 					
 					{
-						var count4 = Mathf.FloorToInt(rand.EarlierBandedFloat(1.0f, 3.9f));
-						for(int i = 0; i < count4; ++i)
+						var barrelCount = Mathf.FloorToInt(rand.EarlierBandedFloat(1.0f, 3.9f));
+						for(int i = 0; i < barrelCount; ++i)
 						{
-							var speed2 = rand.EarlierBandedFloat(1f/4f,
+							var barrelSpeed = rand.EarlierBandedFloat(1f/4f,
 								difficulty <= .6 ? 2f/4f : 4f/4f) *
 								player.GetComponent<skPlayerController>().speedScale * 3f/4f;
 							var dir = Vector3.Normalize(new Vector3(1f, rand.Float(0f, 1f)));
@@ -625,7 +625,7 @@ public sealed class skLevelGenerator : MonoBehaviour
 							}
 							
 							objects.AddBarrelRotating(spline.lastEnd + delta, rand.Float(0f, 1f),
-								startAngle, endAngle, speed2);
+								startAngle, endAngle, barrelSpeed);
 							
 							delta += dir * rand.EarlierBandedFloat(
 								2.75f, 3.5f);
@@ -669,19 +669,19 @@ public sealed class skLevelGenerator : MonoBehaviour
 			case 0:
 				// Zigzag spacing of 1.25. For example, a length of 5 gives floor(3.5) * 0.625 =
 				// 1.875, so coins sit at -1.875, -0.625 and 0.625, plus the end coin.
-				var lengthCoef1 = Mathf.Floor(localSpline.magnitude / 1.25f - .5f) * 1.25f/2f;
-				for(float j = -lengthCoef1; j < lengthCoef1-.05f; j += 1.25f)
+				var zigzagLengthCoef = Mathf.Floor(localSpline.magnitude / 1.25f - .5f) * 1.25f/2f;
+				for(float j = -zigzagLengthCoef; j < zigzagLengthCoef-.05f; j += 1.25f)
 				{
 					objects.AddCoin(center + j * local + .5f * localNormal);
 					objects.AddCoin(center + (j + .625f) * local + 1f * localNormal);
 				}
-				objects.AddCoin(center + lengthCoef1 * local + .5f * localNormal);
+				objects.AddCoin(center + zigzagLengthCoef * local + .5f * localNormal);
 				break;
 			
 			// double/triple rows
 			case 1:
 			case 2:
-				var lengthCoef2 = Mathf.Floor(localSpline.magnitude / .8125f - 1f) * .8125f/2f;
+				var rowsLengthCoef = Mathf.Floor(localSpline.magnitude / .8125f - 1f) * .8125f/2f;
 				// Multiple rows are kept only on level ground, where the normal is vertical. On
 				// slopes this falls back to a single row.
 				if(!Mathf.Approximately(localNormal.x, 0f))
@@ -689,7 +689,7 @@ public sealed class skLevelGenerator : MonoBehaviour
 					type = 1;
 				}
 				for(int k = 0; k < type; ++k)
-					for(float j = -lengthCoef2; j <= lengthCoef2+.05f; j += .8125f)
+					for(float j = -rowsLengthCoef; j <= rowsLengthCoef+.05f; j += .8125f)
 						objects.AddCoin(center + j * local + (.5f + k*.8125f) * localNormal);
 				break;
 			

@@ -21,8 +21,8 @@ public sealed class skRotatingEnemy : MonoBehaviour
 		} else {
 			// Triangle wave: proportion 0.25 gives 0.5, 0.5 gives 1 and 0.75 gives 0.5, so the
 			// swing goes out and back.
-			float proportion2 = proportion > 0.5f ? 2.0f - proportion * 2.0f : proportion * 2.0f;
-			this.transform.eulerAngles = new Vector3(0, 0, Mathf.Lerp(this.startAngle, this.endAngle, proportion2));
+			float swingProportion = proportion > 0.5f ? 2.0f - proportion * 2.0f : proportion * 2.0f;
+			this.transform.eulerAngles = new Vector3(0, 0, Mathf.Lerp(this.startAngle, this.endAngle, swingProportion));
 		}
 	}
 }
