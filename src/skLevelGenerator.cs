@@ -108,14 +108,14 @@ public sealed class skLevelGenerator : MonoBehaviour
             }
 		}
 		
-		Debug.Log(numFaded + ";" + numCoins + ";" + ((float)numFaded / (float)numCoins).ToString("0%"));
+		Debug.Log(numFaded + ";" + numCoins + ";" + ((float)numFaded / numCoins).ToString("0%"));
 		
 		// The spark bonus allows at most one faded negative fuel. Both bonuses are lost if the
 		// player restarted during the segment.
 		sparkBonus = !hasReset && !(fades > 1);
 		// With zero coins the ratio is 0/0 = NaN, and the comparison is false, so no coin bonus is
 		// given. The threshold means 9 of 10 coins faded is enough.
-		coinBonus = !hasReset && ((float)numFaded / (float)numCoins) >= 0.899f;
+		coinBonus = !hasReset && ((float)numFaded / numCoins) >= 0.899f;
 	}
 	
 	private IEnumerable<WaitForEndOfFrame> _GenerateNewSegment()
